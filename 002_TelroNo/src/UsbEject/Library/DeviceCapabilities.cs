@@ -1,0 +1,20 @@
+using System;
+namespace UsbEject.Library {
+	/// <summary>
+	/// Values combine bitwise; Unknown is zero, meaning no capability bit is set.
+	/// </summary>
+	[Flags()]
+	internal enum DeviceCapabilities : int {
+		Unknown = 0,
+		LockSupported = 0x0001,
+		EjectSupported = 0x0002,
+		Removable = 0x0004,
+		DockDevice = 0x0008,
+		UniqueId = 0x0010,
+		SilentInstall = 0x0020,
+		RawDeviceOk = 0x0040,
+		SurpriseRemovalOk = 0x0080,
+		HardwareDisabled = 0x0100,
+		NonDynamic = 0x0200
+	}
+}
