@@ -131,11 +131,11 @@ namespace IPodCopy
             _exportedCount = 0;
             // Bar range is 0.._exportCount, and each progress or error event adds one.
             _progressForm = new ProgressForm(0, _exportCount);
-            // As a background thread, the worker does not keep the process alive. ShowDialog
-            // blocks until Exporter_Completed closes the form.
+            // As a background thread, the worker does not keep the process alive. It starts once
+            // the dialog is shown, and ShowDialog blocks until Exporter_Completed closes the form.
             _workThread = new Thread(new ThreadStart(threadDoExport));
             _workThread.IsBackground = true;
-            _workThread.Start();
+            _progressForm.Shown += delegate { _workThread.Start(); };
             _progressForm.ShowDialog();
 
             // Skipped when the user cancelled or when nothing was recorded for iTunes.
