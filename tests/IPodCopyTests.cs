@@ -92,7 +92,7 @@ namespace Tests
 
             told = Run(null, _iPod, "itunes", _target + "2", "tracks", "Morning");
 
-            Assert.Contains("iTunes: added to playlist From IPodCopy: " + _target + "2" + morning.Substring(_target.Length), told);
+            Assert.Contains("iTunes: added to playlist From IPodCopy: " + Path.Combine(_target + "2", "The Testers", "First Light - Morning.mp3"), told);
             Assert.Equal("1 tracks copied, 1 skipped, 0 failed.", _boxes.Last());
         }
 

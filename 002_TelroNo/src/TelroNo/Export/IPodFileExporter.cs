@@ -91,10 +91,11 @@ namespace TelroNo.Export
                 {
                     break;
                 }
-                if (importer != null && _playlistOf[track] != null && _playlistOf[track] != activePlaylist)
+                Playlist playlist = _playlistOf[track];
+                if (importer != null && playlist != null && playlist != activePlaylist)
                 {
-                    activePlaylist = _playlistOf[track];
-                    importer.SetActivePlaylist(activePlaylist.Name);
+                    activePlaylist = playlist;
+                    importer.SetActivePlaylist(playlist.Name);
                 }
                 string error = null;
                 try
